@@ -450,7 +450,7 @@ namespace DorvaTro
                 StopThisService(_localhost.OPC);
                 StopThisService(_localhost.VA);
                 StopThisService(_localhost.AS3D);
-                StopThisService(_localhost.CORE);
+                StopThisService(_localhost.DM);
                 try
                 {
                     // MDS is stopped in place of CORE when CORE is not installed. The try also
@@ -873,7 +873,7 @@ namespace DorvaTro
             if (_lastCommand.ToLower().Equals("startall"))
             {
                 StartAllSolneDorServices();
-                notifyIconCore.BalloonTipText = Resources.GetString("StringWaitStoartAll");
+                notifyIconCore.BalloonTipText = Resources.GetString("StringWaitStartAll");
                 notifyIconCore.ShowBalloonTip(2000);
             }
             if (_lastCommand.ToLower().Equals("stopcmmdb"))
