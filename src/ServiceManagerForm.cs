@@ -987,6 +987,9 @@ namespace DorvaTro
             if (disposing && (components != null))
             {
                 components.Dispose();
+                // Mono's NotifyIcon(IContainer) does not add itself to the container; left to the
+                // finalizer, the tray icon keeps the process from ending.
+                notifyIconCore.Dispose();
             }
             base.Dispose(disposing);
         }
