@@ -39,7 +39,9 @@ namespace SolneDor.Base
       layout.ActivateOptions();
       FileAppender appender = new FileAppender { File = logFile, AppendToFile = true, Layout = layout };
       appender.ActivateOptions();
-      BasicConfigurator.Configure(LogManager.GetRepository(typeof(LoggerFactory).Assembly), appender);
+      log4net.Repository.ILoggerRepository repository = LogManager.GetRepository(typeof(LoggerFactory).Assembly);
+      repository.ResetConfiguration();
+      BasicConfigurator.Configure(repository, appender);
     }
 
     private class Log4NetLogger : ILogger
