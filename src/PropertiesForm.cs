@@ -75,7 +75,6 @@ namespace DorvaTro
             resources.ApplyResources(labelWaitTime, "labelWaitTime");
             labelWaitTime.Name = "labelWaitTime";
             // numericUpDownWaitTime
-            numericUpDownWaitTime.BackColor = Color.FromArgb(80, 80, 80);
             resources.ApplyResources(numericUpDownWaitTime, "numericUpDownWaitTime");
             numericUpDownWaitTime.Name = "numericUpDownWaitTime";
             // buttonOk
