@@ -138,8 +138,7 @@ namespace System.ServiceProcess
           Status = (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), lines[0].Trim(), true),
           Dependents = lines.Length > 1 ? lines[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0]
         };
-        bool pending = state.Status == ServiceControllerStatus.StartPending || state.Status == ServiceControllerStatus.StopPending;
-        if (pending && lines.Length > 2 && DateTime.UtcNow >= DateTime.Parse(lines[2], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind))
+        if (IsPending(state.Status) && lines.Length > 2 && DateTime.UtcNow >= DateTime.Parse(lines[2], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind))
         {
           state.Status = state.Status == ServiceControllerStatus.StartPending ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
           WriteState(state.Status, state.Dependents);
@@ -148,10 +147,15 @@ namespace System.ServiceProcess
       }
     }
 
+    private static bool IsPending(ServiceControllerStatus status)
+    {
+      return status == ServiceControllerStatus.StartPending || status == ServiceControllerStatus.StopPending;
+    }
+
     private void WriteState(ServiceControllerStatus status, IEnumerable<string> dependents)
     {
       List<string> lines = new List<string> { status.ToString(), string.Join(" ", dependents) };
-      if (status == ServiceControllerStatus.StartPending || status == ServiceControllerStatus.StopPending)
+      if (IsPending(status))
         lines.Add(DateTime.UtcNow.Add(PendingTime).ToString("o", CultureInfo.InvariantCulture));
       File.WriteAllLines(FileName, lines);
     }

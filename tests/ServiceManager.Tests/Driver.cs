@@ -125,11 +125,6 @@ namespace DorvaTro.Tests
       return done();
     }
 
-    public static bool Idle(params string[] names)
-    {
-      return Array.TrueForAll(names, n => !Status(n).ToString().Contains("Pending"));
-    }
-
     public static string LogSince(long length)
     {
       using (FileStream stream = new FileStream(LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
