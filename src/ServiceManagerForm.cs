@@ -338,34 +338,34 @@ namespace DorvaTro
 
         private void NeustartToolStripMenuItemClick(object sender, EventArgs e)
         {
-            // Reset under the same lock StatusCallBack uses, so a callback cannot read a
-            // half-updated count.
+            // Held until every stop is counted, under the same lock StatusCallBack uses, so a stop
+            // that ends at once cannot bring the count to zero and start the restart early.
             lock (_lockObject)
             {
                 _stopAllDone = 0;
-            }
-            _markedForRestart = true;
-            _servicesToRestart.Clear();
+                _markedForRestart = true;
+                _servicesToRestart.Clear();
 
-            // Reached only through contextMenuStripServiceItem, whose Opening handler relaunches
-            // the program elevated when it lacks admin rights.
-            foreach (ListViewItemService itemService in listViewSolneDorServices.SelectedItems.OfType<ListViewItemService>())
-            {
-                SolneDorService service = itemService.ParentService;
-                _servicesToRestart.Add(service.Service);
-
-                // ServiceController.Stop also stops dependent services. Dependents that are
-                // running now are recorded here so the restart brings them back. Dependents that
-                // were already stopped stay stopped.
-                foreach (ServiceController dependentService in service.Service.DependentServices)
+                // Reached only through contextMenuStripServiceItem, whose Opening handler
+                // relaunches the program elevated when it lacks admin rights.
+                foreach (ListViewItemService itemService in listViewSolneDorServices.SelectedItems.OfType<ListViewItemService>())
                 {
-                    if (!_servicesToRestart.Contains(dependentService) &&
-                        (dependentService.Status == ServiceControllerStatus.Running))
+                    SolneDorService service = itemService.ParentService;
+                    _servicesToRestart.Add(service.Service);
+
+                    // ServiceController.Stop also stops dependent services. Dependents that are
+                    // running now are recorded here so the restart brings them back. Dependents
+                    // that were already stopped stay stopped.
+                    foreach (ServiceController dependentService in service.Service.DependentServices)
                     {
-                        _servicesToRestart.Add(dependentService);
+                        if (!_servicesToRestart.Contains(dependentService) &&
+                            (dependentService.Status == ServiceControllerStatus.Running))
+                        {
+                            _servicesToRestart.Add(dependentService);
+                        }
                     }
+                    StopThisService(service);
                 }
-                StopThisService(service);
             }
         }
 
@@ -440,26 +440,29 @@ namespace DorvaTro
             if (_hasAdminRights)
             {
                 _servicesToRestart.Clear();
+                // Held until every stop is counted, so a stop that ends at once cannot bring
+                // _stopAllDone to zero and start the restart while the rest still run.
                 lock (_lockObject)
                 {
                     _stopAllDone = 0;
-                }
-                // Services stop in the reverse of the order StartAllSolneDorServices starts them.
-                StopThisService(_localhost.UPDATER);
-                StopThisService(_localhost.UPDATESVR);
-                StopThisService(_localhost.OPC);
-                StopThisService(_localhost.VA);
-                StopThisService(_localhost.AS3D);
-                StopThisService(_localhost.DM);
-                try
-                {
-                    // MDS is stopped in place of CORE when CORE is not installed. The try also
-                    // covers a null CORE, on which NotInstalled throws.
-                    StopThisService(_localhost.CORE.NotInstalled ? _localhost.MDS : _localhost.CORE);
-                }
-                catch (Exception exception)
-                {
-                    Log.Error("StopAllSolneDorServices", exception.GetType().Name + " stopping service DM, MDS or Core: " + exception.Message + "\n" + exception.Source + "\n" + exception.StackTrace);
+                    // Services stop in the reverse of the order StartAllSolneDorServices starts
+                    // them.
+                    StopThisService(_localhost.UPDATER);
+                    StopThisService(_localhost.UPDATESVR);
+                    StopThisService(_localhost.OPC);
+                    StopThisService(_localhost.VA);
+                    StopThisService(_localhost.AS3D);
+                    StopThisService(_localhost.DM);
+                    try
+                    {
+                        // MDS is stopped in place of CORE when CORE is not installed. The try also
+                        // covers a null CORE, on which NotInstalled throws.
+                        StopThisService(_localhost.CORE.NotInstalled ? _localhost.MDS : _localhost.CORE);
+                    }
+                    catch (Exception exception)
+                    {
+                        Log.Error("StopAllSolneDorServices", exception.GetType().Name + " stopping service DM, MDS or Core: " + exception.Message + "\n" + exception.Source + "\n" + exception.StackTrace);
+                    }
                 }
             }
             else

@@ -138,6 +138,16 @@ namespace DorvaTro.Tests
         Assert.True(Driver.Until(() => Driver.Status("VMS_CORE") == Running
           && Driver.Status("VMS_DM") == Running && Driver.Status("VMS_VA") == Running));
       }
+      // Stops of services that are already stopped end at once; the restart still waits for the
+      // stop of CORE and then starts all of them.
+      using (Driver driver = new Driver().Settings(1).Service("VMS_Updater", "Stopped")
+        .Service("VMS_UpdateSVR", "Stopped").Service("VMS_OPC", "Stopped").Service("VMS_VA", "Stopped")
+        .Service("VMS_AnalyticsServer3D", "Stopped").Service("VMS_CORE", "Running").Start())
+      {
+        driver.Get<Button>("buttonRestartAllServices").PerformClick();
+        Assert.True(Driver.Until(() => Driver.Status("VMS_Updater") == Running
+          && Driver.Status("VMS_CORE") == Running, 20000));
+      }
     }
 
     [Fact]
@@ -170,6 +180,15 @@ namespace DorvaTro.Tests
         Assert.True(Driver.Until(() => Driver.Status("VMS_DM") == Stopped));
         Assert.True(Driver.Until(() => Driver.Status("VMS_CORE") == Running && Driver.Status("VMS_DM") == Running));
         Assert.Equal(Running, Driver.Status("VMS_VA"));
+      }
+      // The stops of the stopped rows end at once; VA, the last row, is still restarted.
+      using (Driver driver = new Driver().Settings(1).Service("VMS_CORE", "Stopped").Service("VMS_DM", "Stopped")
+        .Service("VMS_MDS", "Stopped").Service("VMS_VA", "Running").Start())
+      {
+        driver.Select("CORE", "DM", "MDS", "VA");
+        driver.Get<ToolStripMenuItem>("neustartToolStripMenuItem").PerformClick();
+        Assert.True(Driver.Until(() => Driver.Status("VMS_VA") == Stopped));
+        Assert.True(Driver.Until(() => Driver.Status("VMS_VA") == Running));
       }
     }
 
