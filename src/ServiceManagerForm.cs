@@ -366,6 +366,9 @@ namespace DorvaTro
                     }
                     StopThisService(service);
                 }
+                // With no stop counted no callback clears the flag, and a later plain stop would
+                // restart all services.
+                _markedForRestart = _stopAllDone > 0;
             }
         }
 

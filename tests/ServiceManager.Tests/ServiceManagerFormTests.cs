@@ -195,7 +195,7 @@ namespace DorvaTro.Tests
     [Fact]
     public void StopAndStartOfASelection()
     {
-      using (Driver driver = new Driver().FourServices().Start())
+      using (Driver driver = new Driver().Settings(1).FourServices().Start())
       {
         driver.Select("VA", "MDS");
         driver.Get<ToolStripMenuItem>("anhaltenToolStripMenuItem").PerformClick();
@@ -208,6 +208,14 @@ namespace DorvaTro.Tests
         driver.Get<ToolStripMenuItem>("startenToolStripMenuItem").PerformClick();
         Assert.Equal(Running, Driver.Status("VMS_VA"));
         Assert.Equal(Running, Driver.Status("VMS_MDS"));
+
+        // A restart with no row selected leaves nothing behind that restarts a later stop.
+        driver.Select();
+        driver.Get<ToolStripMenuItem>("neustartToolStripMenuItem").PerformClick();
+        driver.Select("VA");
+        driver.Get<ToolStripMenuItem>("anhaltenToolStripMenuItem").PerformClick();
+        Assert.True(Driver.Until(() => Driver.Status("VMS_VA") == Stopped));
+        Assert.False(Driver.Until(() => Driver.Status("VMS_VA") != Stopped, 3000));
       }
     }
 
