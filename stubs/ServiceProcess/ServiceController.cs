@@ -157,7 +157,9 @@ namespace System.ServiceProcess
       List<string> lines = new List<string> { status.ToString(), string.Join(" ", dependents) };
       if (IsPending(status))
         lines.Add(DateTime.UtcNow.Add(PendingTime).ToString("o", CultureInfo.InvariantCulture));
-      File.WriteAllLines(FileName, lines);
+      // Written beside and moved over, so another process never reads a half-written file.
+      File.WriteAllLines(FileName + ".tmp", lines);
+      File.Replace(FileName + ".tmp", FileName, null);
     }
   }
 }
