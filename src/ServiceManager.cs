@@ -1,15 +1,3 @@
-using Microsoft.Win32;
-using System.ServiceProcess;
-using System.Windows.Forms;
-using static System.Net.Mime.MediaTypeNames;
-using System.ComponentModel.Design;
-using System.Resources;
-using System.CodeDom.Compiler;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
-using System.Runtime.CompilerServices;
-using System.Security.Policy;
-using System.Runtime.InteropServices.ComTypes;
-
 namespace DorvaTro
 {
     public class SSMConfig
@@ -25,8 +13,7 @@ namespace DorvaTro
     {
         public bool ShowNotInstalled;
         /// <summary>
-        /// Defaults to 15; this class only stores the value, and the code here does not show what
-        /// it is used for.
+        /// Seconds a restart waits between the last stop and the start; defaults to 15.
         /// </summary>
         public int WaitTime = 15;
         public bool ShowBalloon = true;
