@@ -117,7 +117,7 @@ namespace DorvaTro
             InitializeComponent();
             // The command runs from timerLastCommand 1000 ms later. By then Load has set
             // _hasAdminRights and initialised _localhost.
-            if (!lastCommand.ToLower().Equals(""))
+            if (!lastCommand.Equals(""))
             {
                 _lastCommand = lastCommand;
                 timerLastCommand.Enabled = true;
@@ -540,7 +540,6 @@ namespace DorvaTro
                 var timeout = TimeSpan.FromMilliseconds(20000);
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
-                var status = service.Status;
             }
             catch (Exception exception)
             {
@@ -744,7 +743,7 @@ namespace DorvaTro
         /// Runs once, 500 ms after start. When started with autoStart or when AutoHide is set, the
         /// form only hides, and the first refresh then comes from timerCheckServices.
         /// </summary>
-        private void Timer1Tick(object sender, EventArgs e)
+        private void TimerInitTick(object sender, EventArgs e)
         {
             timerInit.Enabled = false;
             if ((_autoStartCalled) || (_myConfigurationData.AutoHide))
@@ -782,9 +781,9 @@ namespace DorvaTro
         /// </summary>
         private void AsyncWaitForStatus(ServiceController service)
         {
-            DoWaitDelegate waitMather = DoWaitForStatus;
+            DoWaitDelegate waitMethod = DoWaitForStatus;
             AsyncCallback callBack = StatusCallBack;
-            waitMather.BeginInvoke(service, callBack, null);
+            waitMethod.BeginInvoke(service, callBack, null);
         }
 
         /// <summary>
@@ -1103,7 +1102,7 @@ namespace DorvaTro
             // timerInit
             timerInit.Enabled = true;
             timerInit.Interval = 500;
-            timerInit.Tick += Timer1Tick;
+            timerInit.Tick += TimerInitTick;
             // timerKillBallonText
             timerKillBallonText.Enabled = true;
             timerKillBallonText.Interval = 15000;
